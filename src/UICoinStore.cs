@@ -97,6 +97,7 @@ public class UICoinStore : MonoBehaviour {
 
 
 	public void OnButton_Privacy() {
+		Application.OpenURL(GameConfig.privacyUrl);
 	}
 
 	public void OnBuyBtn_1() {

@@ -263,6 +263,16 @@ public class UILogin : MonoBehaviour
     {
         if (isAgree())
         {
+            Social.localUser.Authenticate((bool success) => {
+                if (success)
+                {
+                    PlayFabClientAPI.LoginWithGameCenter(new LoginWithGameCenterRequest
+                        {
+                            PlayerId = Social.localUser.id,
+                            CreateAccount = true
+                        }, OnPlayfabGameCenterAuthComplete, OnPlayfabAuthFailed);
+                }
+            });
         }
         else
         {

@@ -125,7 +125,7 @@ public class UITitle : MonoBehaviour
         RandomEggSpawner.GetInstance().ResetSpawn(true);
         
         SinglePlayMarker.GetInstance().RemoveAllMarker();
-        GameObject singlePlayPrefab = GameObject.Find("Object_List");
+        GameObject singlePlayPrefab = GameObject.Find("Box_List");
         if (singlePlayPrefab != null)
         {
             // Destroy takes effect at the end of the frame, so childCount stays fixed and every
@@ -191,6 +191,7 @@ public class UITitle : MonoBehaviour
     // 평점 주기
     public void OnBRateUs()
     {
+        Application.OpenURL(GameConfig.marketUrl);
     }
     // 랭킹 보기
     public void OnBRanking()

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GameObjectBase : MonoBehaviour
+{
+	protected virtual void Start()
+	{
+	}
+
+	protected virtual void Update()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+public enum LoginType
+{
+	Guest,
+	FaceBook,
+	Google,
+	GameCenter
+}
