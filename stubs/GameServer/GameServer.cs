@@ -222,7 +222,7 @@ public class GameServer
 		case "json_run_utctime_check": {
 			bool ok = DateTime.TryParseExact(Get("checkTime"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture,
 				DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out DateTime t);
-			return Flag(ok && Math.Abs((DateTime.UtcNow + clockOffset - t).TotalMinutes) <= 10, ok ? "server time " + DateTime.UtcNow.ToString("yyyyMMddHHmmss") : "bad time");
+			return Flag(ok && Math.Abs((DateTime.UtcNow + clockOffset - t).TotalMinutes) <= 10, ok ? "server time " + (DateTime.UtcNow + clockOffset).ToString("yyyyMMddHHmmss") : "bad time");
 		}
 		case "json_run_payment_insert": {
 			string product = Get("productId").ToLowerInvariant();
