@@ -14,7 +14,6 @@ namespace Facebook.Unity
 		public string TokenString { get; private set; }
 		public string UserId { get; private set; }
 		internal AccessToken(string token, string userId) { TokenString = token; UserId = userId; }
-		public override string ToString() { return TokenString; }
 	}
 
 	public static class FB

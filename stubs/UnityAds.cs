@@ -9,8 +9,6 @@ namespace UnityEngine.Advertisements
 	public static class Advertisement
 	{
 		static bool _initialized;
-		/// <summary>For tests: back to not initialised.</summary>
-		public static void Reset() { _initialized = false; }
 		public static void Initialize(string gameId, bool testMode) { _initialized = true; }
 		public static bool IsReady() { return _initialized; }
 		// Finished once initialised, Failed before.
