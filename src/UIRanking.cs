@@ -7,20 +7,25 @@ public class UIRanking : MonoBehaviour
 {
 	public Text _list;
 
+	private bool _isListed;
+
 	public void Open()
 	{
 		gameObject.SetActive(true);
 		_list.text = string.Empty;
+		_isListed = false;
 
 		PlayerData.GetInstance().UpdateScoreListFromDB();
 	}
 
 	void Update()
 	{
-		if (!PlayerData.GetInstance().IsUpdateScoreList())
+		// 랭킹을 받으면 한 번 그림
+		if (_isListed || !PlayerData.GetInstance().IsUpdateScoreList())
 		{
 			return;
 		}
+		_isListed = true;
 
 		// "순위. 이름 점수"
 		StringBuilder text = new StringBuilder();
