@@ -15,6 +15,7 @@ public class RandomEgg : MonoBehaviour
 
 	private float _la;
 	private float _lo;
+	private string _categoryCode;
 
 	// The local origin is the player's position (RandomEggSpawner.createSpawn).
 	public void SetPositionGPS(float la, float lo)
@@ -27,6 +28,7 @@ public class RandomEgg : MonoBehaviour
 	public void ChangeModel(int itemId, string value)
 	{
 		_itemId = itemId;
+		_categoryCode = value;
 
 		GameObject model = Instantiate(value == "000" ? _coinModel : _eggModel, transform.position, Quaternion.identity, transform);
 		model.name = itemId.ToString();
@@ -42,6 +44,13 @@ public class RandomEgg : MonoBehaviour
 			return;
 		}
 
-		RandomEggSpawner.GetInstance().CheckSingleCoin(int.Parse(name), _itemId);
+		if (_categoryCode == "000")
+		{
+			RandomEggSpawner.GetInstance().CheckSingleCoin(int.Parse(name), _itemId);
+			return;
+		}
+
+		// 알은 쿠폰을 준다
+		PlayerData.GetInstance().AddCouponToInventory(_itemId, int.Parse(_categoryCode), string.Empty);
 	}
 }

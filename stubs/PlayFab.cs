@@ -1,8 +1,15 @@
 // Stand-in for the PlayFab client SDK (sign-in and backend): accounts, statistics, leaderboards,
-// user data and title data kept in memory for the process; callbacks run at once.
+// user data and title data kept in memory for the process; callbacks run at once. An account's id
+// is a hash of its sign-in kind and key, so it is the same in every run. When PLAYFAB_DATA names a
+// JSON file, the title starts from it, as set up in PlayFab's console:
+// {"titleData": {"Key": "value"}, "scores": {"DisplayName": Score}}.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
 using PlayFab.ClientModels;
 using Err = System.Action<PlayFab.PlayFabError>;
 
@@ -18,10 +25,27 @@ namespace PlayFab
 		static List<string> _players = new List<string>();
 		static Dictionary<string, Dictionary<string, int>> _stats = new Dictionary<string, Dictionary<string, int>>();
 		static Dictionary<string, Dictionary<string, string>> _data = new Dictionary<string, Dictionary<string, string>>();
+		static Dictionary<string, string> _names = new Dictionary<string, string>();
 		static string _me;
 
+		static PlayFabClientAPI()
+		{
+			string file = Environment.GetEnvironmentVariable("PLAYFAB_DATA");
+			if (string.IsNullOrEmpty(file)) return;
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file))) {
+				JsonElement e;
+				if (doc.RootElement.TryGetProperty("titleData", out e))
+					foreach (JsonProperty p in e.EnumerateObject()) titleData[p.Name] = p.Value.GetString();
+				if (doc.RootElement.TryGetProperty("scores", out e))
+					foreach (JsonProperty p in e.EnumerateObject()) {
+						string id = Id("Title ", p.Name);
+						_players.Add(id); _names[id] = p.Name; Of(_stats, id)["Score"] = p.Value.GetInt32();
+					}
+			}
+		}
+
 		/// <summary>For tests: forgets every account, statistic, user datum, title datum and the login.</summary>
-		public static void Reset() { _accounts.Clear(); _players.Clear(); _stats.Clear(); _data.Clear(); titleData.Clear(); _me = null; }
+		public static void Reset() { _accounts.Clear(); _players.Clear(); _stats.Clear(); _data.Clear(); _names.Clear(); titleData.Clear(); _me = null; }
 		public static bool IsClientLoggedIn() { return _me != null; }
 
 		public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest r, Action<LoginResult> ok, Err fail) { Login("Android ", r.AndroidDeviceId, r.CreateAccount, ok, fail); }
@@ -34,10 +58,12 @@ namespace PlayFab
 			if (string.IsNullOrEmpty(key)) { Fail(fail, "Invalid input parameters: the " + kind + "login key is empty"); return; }
 			string id; bool isNew = !_accounts.TryGetValue(kind + key, out id);
 			if (isNew && create != true) { Fail(fail, "User not found: no account has this " + kind + "login"); return; }
-			if (isNew) { id = (0x5F3A000000000000L + _players.Count + 1).ToString("X16"); _accounts[kind + key] = id; _players.Add(id); }
+			if (isNew) { id = Id(kind, key); _accounts[kind + key] = id; _players.Add(id); }
 			_me = id;
 			ok?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = isNew });
 		}
+
+		static string Id(string kind, string key) { return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(kind + key))).Substring(0, 16); }
 
 		static void Fail(Err fail, string message) { fail?.Invoke(new PlayFabError { ErrorMessage = message, ErrorDetails = message }); }
 
@@ -82,7 +108,7 @@ namespace PlayFab
 			var list = new List<PlayerLeaderboardEntry>();
 			foreach (var p in _players) {
 				int v = 0;
-				if ((Of(_stats, p).TryGetValue(stat ?? "", out v)) || (withMe && p == _me)) list.Add(new PlayerLeaderboardEntry { PlayFabId = p, StatValue = v });
+				if ((Of(_stats, p).TryGetValue(stat ?? "", out v)) || (withMe && p == _me)) list.Add(new PlayerLeaderboardEntry { PlayFabId = p, DisplayName = _names.GetValueOrDefault(p), StatValue = v });
 			}
 			list = list.OrderByDescending(e => e.StatValue).ToList();
 			for (int i = 0; i < list.Count; i++) list[i].Position = i;

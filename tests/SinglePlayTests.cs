@@ -35,14 +35,14 @@ public class SinglePlayTests : GameTest
 
 		Assert.False(IsActive("/SinglePlay/Canvas/Loading"));
 		Assert.False(IsActive("/SinglePlay/Canvas/Background"));
-		// the player's marker, then an item marker and a blink marker a coin
-		Assert.Equal(1 + 2 * 4, OnlineMaps.instance.markers.Count);
+		// the player's marker, then an item marker and a blink marker an item: four coins and an egg
+		Assert.Equal(1 + 2 * 5, OnlineMaps.instance.markers.Count);
 		List<string> labels = MarkerLabels();
 		Assert.Contains("36m", labels);
 		Assert.Contains("301m", labels);
 		Assert.Contains("1.5km", labels);
 		// the coin 8 km away is destroyed, the others stand
-		Assert.Equal(3, GameObject.Find("Box_List").transform.childCount);
+		Assert.Equal(4, GameObject.Find("Box_List").transform.childCount);
 		Assert.Equal(3, PlayerPrefs.GetInt("SingleLimit", 0));
 	}
 
@@ -72,8 +72,24 @@ public class SinglePlayTests : GameTest
 
 		Assert.Equal(4, PlayerPrefs.GetInt("MoneyCoins", 0));
 		Assert.Equal(4, PlayerData.GetInstance().GetCoin());
-		Assert.Equal(1 + 2 * 3, OnlineMaps.instance.markers.Count);
+		Assert.Equal(1 + 2 * 4, OnlineMaps.instance.markers.Count);
 		Assert.DoesNotContain("36m", MarkerLabels());
+	}
+
+	[Fact]
+	public void TappingTheNearEggPutsItsCouponInTheInventoryAndTakesItOffTheMap()
+	{
+		StartSinglePlay();
+		Assert.Contains("28m", MarkerLabels());
+
+		GameObject.Find("/Box_List/4").SendMessage("OnMouseDown");
+		EngineLoop.Run(3f);
+
+		PlayerData.stCoupon coupon = Assert.Single(PlayerData.GetInstance().GetInventory().coupon);
+		Assert.Equal("Clothes", coupon.display_name);
+		Assert.Equal(3, PlayerPrefs.GetInt("MoneyCoins", 0));
+		Assert.Equal(1 + 2 * 4, OnlineMaps.instance.markers.Count);
+		Assert.DoesNotContain("28m", MarkerLabels());
 	}
 
 	[Fact]

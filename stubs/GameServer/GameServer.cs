@@ -67,6 +67,8 @@ public class GameServer
 		double[][] offsets = { new[] { 30.0, 0 }, new[] { 0, 300.0 }, new[] { -1500.0, 0 }, new[] { 0, -8000.0 } };	// metres north, east
 		for (int i = 0; i < offsets.Length; i++)
 			_items.Add(new[] { (i + 1).ToString(), "000", F(lat + offsets[i][0] / mLat), F(lng + offsets[i][1] / mLng) });
+		// one egg, 20 m north-east; its id is also the coupon kind that json_run_userinventory_add gives for it (5, Clothes)
+		_items.Add(new[] { "5", "001", F(lat + 14.142 / mLat), F(lng + 14.142 / mLng) });
 	}
 
 	static string F(double v) { return v.ToString("F6", CultureInfo.InvariantCulture); }
