@@ -21,7 +21,6 @@ namespace PlayFab
 	public static class PlayFabClientAPI
 	{
 		public static Dictionary<string, string> titleData = new Dictionary<string, string>();
-		static Dictionary<string, string> _accounts = new Dictionary<string, string>();
 		static List<string> _players = new List<string>();
 		static Dictionary<string, Dictionary<string, int>> _stats = new Dictionary<string, Dictionary<string, int>>();
 		static Dictionary<string, Dictionary<string, string>> _data = new Dictionary<string, Dictionary<string, string>>();
@@ -45,7 +44,7 @@ namespace PlayFab
 		}
 
 		/// <summary>For tests: forgets every account, statistic, user datum, title datum and the login.</summary>
-		public static void Reset() { _accounts.Clear(); _players.Clear(); _stats.Clear(); _data.Clear(); _names.Clear(); titleData.Clear(); _me = null; }
+		public static void Reset() { _players.Clear(); _stats.Clear(); _data.Clear(); _names.Clear(); titleData.Clear(); _me = null; }
 		public static bool IsClientLoggedIn() { return _me != null; }
 
 		public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest r, Action<LoginResult> ok, Err fail) { Login("Android ", r.AndroidDeviceId, r.CreateAccount, ok, fail); }
@@ -56,9 +55,9 @@ namespace PlayFab
 		static void Login(string kind, string key, bool? create, Action<LoginResult> ok, Err fail)
 		{
 			if (string.IsNullOrEmpty(key)) { Fail(fail, "Invalid input parameters: the " + kind + "login key is empty"); return; }
-			string id; bool isNew = !_accounts.TryGetValue(kind + key, out id);
+			string id = Id(kind, key); bool isNew = !_players.Contains(id);
 			if (isNew && create != true) { Fail(fail, "User not found: no account has this " + kind + "login"); return; }
-			if (isNew) { id = Id(kind, key); _accounts[kind + key] = id; _players.Add(id); }
+			if (isNew) _players.Add(id);
 			_me = id;
 			ok?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = isNew });
 		}
