@@ -545,15 +545,15 @@ public class PlayerData : MonoBehaviour {
 		
 		if ((_score - _oldScore) < 1) { return; }
 		
-		_score--;
-		_oldScore = _score;
+		int points = (int)(_score - _oldScore);
+		_oldScore += points;
 		
 		UpdatePlayerStatisticsRequest request = new UpdatePlayerStatisticsRequest();
 		request.Statistics = new List<StatisticUpdate>();
 		StatisticUpdate statistic = new StatisticUpdate();
 		
 		statistic.StatisticName = "Score";
-		statistic.Value = 1;
+		statistic.Value = points;
 		request.Statistics.Add(statistic);
 		
 		PlayFabClientAPI.UpdatePlayerStatistics (request,

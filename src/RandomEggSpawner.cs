@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -124,11 +125,11 @@ public class RandomEggSpawner : MonoBehaviour {
 						if(itemData.boxObj.GetComponent<RandomEgg>()._meterText!=null) {
 						distanceFloat = itemData.boxObj.GetComponent<RandomEgg>()._meterText.getEffDistance();
 							// A distance of 0 or over 5000 m leaves the label empty. Beyond 2000 m
-							// the animation object is hidden.
+							// the animation object is hidden, and shown again once nearer.
 							if(distanceFloat>0f && distanceFloat <= 5000.0f) {
 								distanceStr =  GetMeterString(distanceFloat);
-							if(distanceFloat > 2000.0f && itemData.boxObj!=null)
-									itemData.boxObj.GetComponent<RandomEgg>()._anim.gameObject.SetActive(false);
+							if(itemData.boxObj!=null)
+									itemData.boxObj.GetComponent<RandomEgg>()._anim.gameObject.SetActive(distanceFloat <= 2000.0f);
 							}
 						Debug.Log("333-------------------"+itemData.boxObj.GetComponent<RandomEgg>()._itemId+","+itemData.boxObj.GetComponent<RandomEgg>()._isUnder5km+","+distanceFloat);
 
@@ -232,8 +233,8 @@ public class RandomEggSpawner : MonoBehaviour {
 
 	
 	private IEnumerator RequestSingleItemList() {
-		// Clears the list before the reply arrives. If the request fails, the list stays empty and
-		// no markers are rebuilt, while the loading screens shown by GetSpawnData remain active.
+		// Clears the list before the reply arrives. If the request fails or brings no lists, it is
+		// made again 5 seconds later, while the loading screens shown by GetSpawnData stay up.
 		_randomEggList.Clear();
 		
 		string userId = PlayerPrefs.GetString("UserId", string.Empty);
@@ -267,15 +268,17 @@ public class RandomEggSpawner : MonoBehaviour {
 					item.value = category_code;
 					item.itemId = Int32.Parse(id);
 					
-					// The float parse follows the device's culture, so a comma-decimal locale
-					// reads coordinates differently.
-					item.la = float.Parse(la);
-					item.lo = float.Parse(lo);
+					// The server sends dotted coordinates whatever the device's culture.
+					item.la = float.Parse(la, CultureInfo.InvariantCulture);
+					item.lo = float.Parse(lo, CultureInfo.InvariantCulture);
 				}
 				
 				createSpawn();
+				yield break;
 			}
 		}
+		yield return new WaitForSeconds (5f);
+		GetSpawnData();
 	}
 
 		public void CheckSingleCoin(int index, int itemId)

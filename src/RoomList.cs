@@ -103,8 +103,8 @@ public class RoomList : MonoBehaviour {
 					roomInfo.categoryCode = category_code;
 
 					roomInfo.isFlagLocate = locate == "Y" ? true : false;
-					roomInfo.firstLati = float.Parse (latitude);
-					roomInfo.firstLong = float.Parse (longitude);
+					roomInfo.firstLati = float.Parse (latitude, System.Globalization.CultureInfo.InvariantCulture);
+					roomInfo.firstLong = float.Parse (longitude, System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 

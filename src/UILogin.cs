@@ -272,6 +272,10 @@ public class UILogin : MonoBehaviour
                             CreateAccount = true
                         }, OnPlayfabGameCenterAuthComplete, OnPlayfabAuthFailed);
                 }
+                else
+                {
+                    enableLoginBtn();
+                }
             });
         }
         else
@@ -309,6 +313,7 @@ public class UILogin : MonoBehaviour
                 }else
                 {
                     Debug.Log("============ Google Failed to Authroize your login ==========");
+                    enableLoginBtn();
                 }
             });
         }
@@ -392,6 +397,7 @@ public class UILogin : MonoBehaviour
         else
         {
             SetMessage("Facebook Auth Failed: " + result.Error + "\n" + result.RawResult, true);
+            enableLoginBtn();
         }
     }
 
@@ -466,6 +472,11 @@ public class UILogin : MonoBehaviour
             PlayerPrefs.SetString("DeviceId", deviceId);
             PlayerPrefs.Save();
             StartCoroutine(RequestUserData());
+        }
+        else
+        {
+            SetMessage("Device registration failed: " + www.error, true);
+            enableLoginBtn();
         }
     }
 
@@ -545,6 +556,11 @@ public class UILogin : MonoBehaviour
 
 
             SceneManager.LoadScene("Run4Luck");
+        }
+        else
+        {
+            SetMessage("User data request failed: " + www.error, true);
+            enableLoginBtn();
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using PlayFab;
 using UnityEngine;
@@ -15,6 +16,7 @@ public abstract class GameTest : IDisposable
 	protected readonly GameServer server = new GameServer(GameServer.FreePort());
 	protected readonly StringWriter log = new StringWriter();
 	readonly TextWriter _out = Console.Out;
+	readonly CultureInfo _culture = CultureInfo.CurrentCulture;
 
 	protected GameTest()
 	{
@@ -31,6 +33,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(_out);
+		CultureInfo.CurrentCulture = _culture;
 		server.Stop();
 		EngineLoop.Reset();
 	}
@@ -51,6 +54,15 @@ public abstract class GameTest : IDisposable
 		login.OnLoginGuest();
 		EngineLoop.Run(0.5f);
 		return UITitle.GetInstance();
+	}
+
+	// A device whose numbers read "1.234,5".
+	protected static void UseCommaDecimals()
+	{
+		CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		culture.NumberFormat.NumberDecimalSeparator = ",";
+		culture.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = culture;
 	}
 
 	protected static T Get<T>(string name) where T : Component

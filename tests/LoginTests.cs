@@ -31,6 +31,24 @@ public class LoginTests : GameTest
 		Assert.False(IsActive("UILogin"));
 	}
 
+	[Fact]
+	public void AReturningUserWhoseServerCallFailsGetsTheLoginButtonsBack()
+	{
+		LoginGuest();
+		foreach (string path in new string[] { "json_run_userinfo_reg", "json_run_get_userinfo" })
+		{
+			server.failPath = path;
+			StartLogin();
+			Assert.True(IsActive("BtnGuest"));
+			Assert.False(IsActive("UITitle"));
+		}
+
+		server.failPath = null;
+		Get<UILogin>("UILogin").OnLoginGuest();
+		EngineLoop.Run(0.5f);
+		Assert.True(IsActive("UITitle"));
+	}
+
 	[Theory]
 	[InlineData("OnLoginGoogle", LoginType.Google)]
 	[InlineData("OnLoginFacebook", LoginType.FaceBook)]

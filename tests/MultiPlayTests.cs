@@ -34,6 +34,7 @@ public class MultiPlayTests : GameTest
 	[Fact]
 	public void ConnectingListsTheRoomsAsBannersWithPlayersAndTimers()
 	{
+		UseCommaDecimals();
 		StartMultiPlay();
 
 		Assert.True(PhotonNetwork.connectedAndReady);
@@ -42,6 +43,7 @@ public class MultiPlayTests : GameTest
 		Assert.Equal("0/4", TextOf(Lobby + "/RoomListContent/R001/MaxPlayers"));
 		Assert.Matches(@"^0[23]:[0-5]\d:[0-5]\d$", TextOf(Lobby + "/RoomListContent/R001/Timer"));
 		Assert.Equal("00:00:00", TextOf(Lobby + "/RoomListContent/R003/Timer"));
+		Assert.Equal(37.5665f, Get<RoomBanner>(Lobby + "/RoomListContent/R001").latitude);
 	}
 
 	[Fact]

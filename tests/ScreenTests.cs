@@ -94,11 +94,11 @@ public class ScreenTests : GameTest
 		PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = "Score", Value = 5 } } }, r => { }, e => { });
 		UITitle title = LoginGuest();
 		PlayerData.GetInstance().AddScore(1f);
-		PlayerData.GetInstance().AddScore(1f);
+		PlayerData.GetInstance().AddScore(2f);
 		title.OnBRanking();
 		EngineLoop.Run(0.1f);
 
-		Assert.Equal(new string[] { "1.  5", "2.  2", "" }, TextOf("RankingList").Split('\n').Select(l => l.TrimEnd('\r')).ToArray());
+		Assert.Equal(new string[] { "1.  5", "2.  3", "" }, TextOf("RankingList").Split('\n').Select(l => l.TrimEnd('\r')).ToArray());
 
 		title.OnBProfile();
 		Assert.StartsWith("Guest", TextOf("ProfileNickname"));

@@ -44,6 +44,25 @@ public class SinglePlayTests : GameTest
 		// the coin 8 km away is destroyed, the others stand
 		Assert.Equal(4, GameObject.Find("Box_List").transform.childCount);
 		Assert.Equal(3, PlayerPrefs.GetInt("SingleLimit", 0));
+
+		// a device with comma decimals reads the server's dotted coordinates the same
+		UseCommaDecimals();
+		RandomEggSpawner.GetInstance().ResetSpawn(true);
+		EngineLoop.Run(2f);
+		Assert.Contains("36m", MarkerLabels());
+	}
+
+	[Fact]
+	public void AFailedItemListIsAskedForAgainUntilItComes()
+	{
+		server.failPath = "json_item_single_list";
+		StartSinglePlay();
+		Assert.True(IsActive("/SinglePlay/Canvas/Loading"));
+
+		server.failPath = null;
+		EngineLoop.Run(7f);
+		Assert.False(IsActive("/SinglePlay/Canvas/Loading"));
+		Assert.Equal(1 + 2 * 5, OnlineMaps.instance.markers.Count);
 	}
 
 	[Fact]

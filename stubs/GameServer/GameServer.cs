@@ -55,6 +55,7 @@ public class GameServer
 	readonly List<string[]> _items = new List<string[]>();	// id, category_code, latitude, longitude
 	public readonly List<string[]> payments = new List<string[]>();	// userId, transactionId, productId, successYn, message, resCode
 	public TimeSpan clockOffset;	// how far this server's clock is off, for a test of a wrong device clock
+	public string failPath;	// a path this server answers 404, for a test of a failing request
 	int _nextUser = 1, _nextCoupon = 1;
 	HttpListener _listener;
 
@@ -109,8 +110,8 @@ public class GameServer
 		try {
 			string body;
 			using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
-			string reply;
-			lock (_lock) reply = Handle(ctx.Request.Url.AbsolutePath.Trim('/'), ParseForm(body));
+			string reply, path = ctx.Request.Url.AbsolutePath.Trim('/');
+			lock (_lock) reply = path == failPath ? null : Handle(path, ParseForm(body));
 			ctx.Response.KeepAlive = false;
 			ctx.Response.StatusCode = reply == null ? 404 : 200;
 			ctx.Response.ContentType = reply == null ? "text/plain" : "application/json; charset=utf-8";
