@@ -172,7 +172,7 @@ public class RandomEggSpawner : MonoBehaviour {
 			distance = distance/1000.0f;
 			distance = (float)System.Math.Round(distance, 2);
 		} else {
-			distance = (int)Mathf.RoundToInt(distance);
+			distance = Mathf.RoundToInt(distance);
 		}
 		return distance+suffix;
 	}
@@ -200,20 +200,20 @@ public class RandomEggSpawner : MonoBehaviour {
 		int count = 0;
 		foreach(RandomEggInfo itemData in _randomEggList) {
 			
-			Vector3 coolCoordinates = GPSEncoder.GPSToUCS(itemData.la, itemData.lo);
+			Vector3 position = GPSEncoder.GPSToUCS(itemData.la, itemData.lo);
 			// A fixed height of 20 is used whatever the terrain.
-			coolCoordinates.y = 20f;
+			position.y = 20f;
 			
-			itemData.boxObj = Instantiate(_boxObject, coolCoordinates, Quaternion.identity, _boxParent.transform);
+			itemData.boxObj = Instantiate(_boxObject, position, Quaternion.identity, _boxParent.transform);
 			
 			// Objects are named by list index, not by item id.
 			itemData.boxObj.name = count.ToString();
 			
-			RandomEgg shopItem = itemData.boxObj.GetComponent<RandomEgg>();
+			RandomEgg egg = itemData.boxObj.GetComponent<RandomEgg>();
 			
-			shopItem.SetPositionGPS(itemData.la, itemData.lo);	
+			egg.SetPositionGPS(itemData.la, itemData.lo);	
 			
-			shopItem.ChangeModel(itemData.itemId, itemData.value);
+			egg.ChangeModel(itemData.itemId, itemData.value);
 			
 			itemData.marker = OnlineMaps.instance.AddMarker(itemData.lo, itemData.la, _itemMarker, string.Empty);
 			itemData.marker_2 = OnlineMaps.instance.AddMarker(itemData.lo, itemData.la, _blinkMarker, string.Empty);

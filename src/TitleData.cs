@@ -12,7 +12,7 @@ public class TitleData : MonoBehaviour
 
 	private int _maxTransperencyTime = 30;
 	private int _maxClairvoyanceTime = 30;
-	private int _maxMaxItemList = 2;
+	private int _maxItemList = 2;
 
 	//----------------------------------------------------------------
 	// Singleton pattern by UnityWiki
@@ -29,7 +29,7 @@ public class TitleData : MonoBehaviour
 
 	public int GetMaxTransperencyTime() { return _maxTransperencyTime; }
 	public int GetMaxClairvoyanceTime() { return _maxClairvoyanceTime; }
-	public int GetMaxItemList() { return _maxMaxItemList; }
+	public int GetMaxItemList() { return _maxItemList; }
 
 	public bool IsGetDB() { return _isGetDB; }
 
@@ -57,12 +57,12 @@ public class TitleData : MonoBehaviour
 				}
 				
 				if (result.Data.TryGetValue ("MaxItemList", out value)) {
-					_maxMaxItemList = int.Parse (value);
+					_maxItemList = int.Parse (value);
 				}
 				
 				Debug.Log ("MaxTransperencyTime: " + _maxTransperencyTime);
 				Debug.Log ("MaxClairvoyanceTime: " + _maxClairvoyanceTime);
-				Debug.Log ("MaxItemList: " + _maxMaxItemList);
+				Debug.Log ("MaxItemList: " + _maxItemList);
 
 				_isGetDB = true;
 			}

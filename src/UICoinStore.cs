@@ -78,13 +78,9 @@ public class UICoinStore : MonoBehaviour {
 
 	private void StoreCoinFinishedEvent(int[] response, string transactionId, string productId, string message) {
 		//...access server transaction result
-		int pay_result_flag = 0;
+		int pay_result_flag = response [0];
 
-		pay_result_flag = response [0];
-
-		int resCode = 0;
-
-		resCode = response [1];
+		int resCode = response [1];
 
 		StartCoroutine (RequestPaymentResultPopup (pay_result_flag, transactionId, productId, message, resCode));
 	}
@@ -341,10 +337,10 @@ public class UICoinStore : MonoBehaviour {
 	}
 
 	public void delayOpen(float delay) {
-		StartCoroutine(startDeleyOpen(delay));
+		StartCoroutine(startDelayOpen(delay));
 	}
 
-	IEnumerator startDeleyOpen(float delay) {
+	IEnumerator startDelayOpen(float delay) {
 		yield return new WaitForSeconds(delay);
 		Open ();
 	}

@@ -93,25 +93,23 @@ public class UIMeterTextout : MonoBehaviour {
         c.a = t;
         Vector3 point = Camera.main.WorldToScreenPoint(transform.position);
         point.y -= 10;
-        float Ybasement = 100;
-        Ybasement = 200;
+        float labelWidth = 200;
 
         // GUI y runs top-down, hence Screen.height minus point.y; the 200-wide box is centred on
         // the object.
-        ShadowAndOutline.DrawOutline(new Rect(point.x - Ybasement * 0.5f, Screen.height - point.y, Ybasement, 80), meter, _style, Color.blue, c, 5f, 50, 1-t);
+        ShadowAndOutline.DrawOutline(new Rect(point.x - labelWidth * 0.5f, Screen.height - point.y, labelWidth, 80), meter, _style, Color.blue, c, 5f, 50, 1-t);
 	}
 
 	public float GetDistanceFromPlayer()
 	{
 		// Measured from the world origin.
-		float _dist = Vector3.Distance(Vector3.zero, transform.position);
-		return _dist;
+		return Vector3.Distance(Vector3.zero, transform.position);
 	}
 
 	public string GetMeterString(float distance)
 	{
 		// 1234.567 gives "1.23km".
-		string formattedDistance = distance < 1000 ? "m" : "km";
+		string suffix = distance < 1000 ? "m" : "km";
 		
 		if (distance >= 1000) {
 			distance /= 1000f;
@@ -120,7 +118,7 @@ public class UIMeterTextout : MonoBehaviour {
 			distance = Mathf.RoundToInt (distance);
 		}
 
-		return distance + formattedDistance;
+		return distance + suffix;
 	}
 
 }
