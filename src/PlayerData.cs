@@ -509,7 +509,7 @@ public class PlayerData : MonoBehaviour {
 			{
 				foreach (var item in result.Data)
 				{
-					if (item.Key == "HIDE") { _isHide = (int.Parse(item.Value.Value) >= 1) ? true : false; }
+					if (item.Key == "HIDE") { _isHide = int.Parse(item.Value.Value) >= 1; }
 					Debug.Log("    " + item.Key + " == " + item.Value.Value);
 				}
 			}

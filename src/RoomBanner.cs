@@ -16,7 +16,7 @@ public class RoomBanner : MonoBehaviour {
 	public void OnClick_GameStart() {
 		// All three conditions must hold: logged in to PlayFab, Photon connected and ready, and
 		// not already in a room. Anything else is reported as a network error.
-		if ((PlayFab.PlayFabClientAPI.IsClientLoggedIn() && PhotonNetwork.connectedAndReady && PhotonNetwork.inRoom == false) == true) {
+		if (PlayFab.PlayFabClientAPI.IsClientLoggedIn() && PhotonNetwork.connectedAndReady && PhotonNetwork.inRoom == false) {
 			// Expired rooms, with zero or negative time left, show a message instead of starting.
 			if(UIRoomList.GetInstance().GetLeftTime(endDate).Ticks>0) {
 
@@ -24,7 +24,7 @@ public class RoomBanner : MonoBehaviour {
 				UIRoomList.GetInstance().checkMaxPlayerInRoom(name, maxPlayer);
 				// The room's location settings are saved before the server checks finish, so they
 				// persist even if entry is later refused.
-				PlayerPrefs.SetInt("IsFlagLocate", isFlagLocate == true ? 1 : 0);
+				PlayerPrefs.SetInt("IsFlagLocate", isFlagLocate ? 1 : 0);
 				PlayerPrefs.SetFloat("Latitude", latitude);
 				PlayerPrefs.SetFloat("Longitude", longitude);
 				PlayerPrefs.Save();

@@ -102,7 +102,7 @@ public class RoomList : MonoBehaviour {
 					roomInfo.maxPlayers = byte.Parse (max_player);
 					roomInfo.categoryCode = category_code;
 
-					roomInfo.isFlagLocate = locate == "Y" ? true : false;
+					roomInfo.isFlagLocate = locate == "Y";
 					roomInfo.firstLati = float.Parse (latitude, System.Globalization.CultureInfo.InvariantCulture);
 					roomInfo.firstLong = float.Parse (longitude, System.Globalization.CultureInfo.InvariantCulture);
 				}
