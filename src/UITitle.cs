@@ -180,8 +180,8 @@ public class UITitle : MonoBehaviour
     // 로그아웃
     public void OnLogout()
     {
-        // A stored login type of 2 also signs out of Play Games before the Login scene loads.
-        if (PlayerPrefs.GetInt("UserLoginTp", 0) == 2)
+        // A Google login also signs out of Play Games before the Login scene loads.
+        if (PlayerPrefs.GetInt("UserLoginTp", 0) == (int)LoginType.Google)
         {
             PlayGamesPlatform.Instance.SignOut();
         }
